@@ -4,10 +4,10 @@ namespace Guaranting.Tests
     using System.Collections.Generic;
     using Fenlalio.CommonLibrary.Common;
 
-    using NextWay.Archive.Client;
-    using NextWay.Entities.Marketplace;
-    using NextWay.Entities.Marketplace.Guaranting;
-    using NextWay.Entities.Marketplace.Tendering;
+    using AlneDex.Archive.Client;
+    using AlneDex.Entities.Marketplace;
+    using AlneDex.Entities.Marketplace.Guaranting;
+    using AlneDex.Entities.Marketplace.Tendering;
 
     using NUnit.Framework;
        

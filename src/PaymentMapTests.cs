@@ -368,7 +368,7 @@ namespace Guaranting.Tests
 
             // For decimal 100, ToString gives "100" with no decimal separator, so the current
             // culture does not change the generated XML here.
-            string XMLContractCoordinator = CustomXMLFromBES(operationType, docId, supplierCompanyId, docReference, amount.ToString(), state, antecipation, observation);
+            string XMLContractCoordinator = CustomXMLFromBES(operationType, docId, supplierCompanyId, docReference, amount.ToString(), antecipation, state, observation);
 
             XmlDocument paymentMapXmlDoc = new XmlDocument();
             paymentMapXmlDoc.LoadXml(XMLContractCoordinator);
