@@ -345,6 +345,28 @@ namespace Guaranting.Tests
 
         }
 
+        /// <summary>
+        /// The second credit note starts on what the first left of the first invoice, and carries
+        /// its own remainder to the second invoice.
+        /// </summary>
+        [Test]
+        public void DeductListTwoCreditNotes()
+        {
+            FinancialDocument invoice1 = new FinancialDocument { Amount = 5, State = FinancialDocumentStateEnum.Registered, Type = FinancialDocumentTypeEnum.Invoice };
+            FinancialDocument invoice2 = new FinancialDocument { Amount = 5, State = FinancialDocumentStateEnum.Registered, Type = FinancialDocumentTypeEnum.Invoice };
+            FinancialDocument creditNote1 = new FinancialDocument { Amount = 3, State = FinancialDocumentStateEnum.Registered, Type = FinancialDocumentTypeEnum.CreditNote };
+            FinancialDocument creditNote2 = new FinancialDocument { Amount = 4, State = FinancialDocumentStateEnum.Registered, Type = FinancialDocumentTypeEnum.CreditNote };
+
+            decimal remainingCredit = GuarantingBalanceHelper.ApplyCreditNoteList(new List<FinancialDocument> { invoice1, invoice2 }, new List<FinancialDocument> { creditNote1, creditNote2 });
+
+            Assert.AreEqual(0, invoice1.Amount);
+            Assert.AreEqual(FinancialDocumentStateEnum.Forgiven, invoice1.State);
+            Assert.AreEqual(3, invoice2.Amount);
+            Assert.AreEqual(FinancialDocumentStateEnum.Compensated, creditNote1.State);
+            Assert.AreEqual(FinancialDocumentStateEnum.Compensated, creditNote2.State);
+            Assert.AreEqual(0, remainingCredit);
+        }
+
         [Test]
         public void DeductListNullOrEmpty()
         {

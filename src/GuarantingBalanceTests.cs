@@ -235,6 +235,29 @@ namespace Guaranting.Tests
             Assert.AreEqual(0, buyerGuarantingContract.Balance.ExtraConsumedAmount);
         }
 
+        /// <summary>
+        /// The dossier's balance could release the amount but the contract's can't: the release is
+        /// refused and neither balance changes.
+        /// </summary>
+        [Test]
+        public void ReleaseGuarantingBalance_OneBalanceShort()
+        {
+            FinancialDossier finacialDossier = new FinancialDossier()
+            {
+                Balance = new GuarantingBalance() { ReservedPlafondAmount = 10, UsedReserveAmout = 10, ExtraConsumedAmount = 0 }
+            };
+
+            BuyerGuarantingContract buyerGuarantingContract = new BuyerGuarantingContract()
+            {
+                PlafondTotal = 100,
+                Balance = new GuarantingBalance() { ReservedPlafondAmount = 10, UsedReserveAmout = 1, ExtraConsumedAmount = 0 }
+            };
+
+            Assert.Throws<GuarantingException>(() => GuarantingBalanceHelper.ReleaseGuarantingBalance(4.0m, finacialDossier, buyerGuarantingContract));
+            Assert.AreEqual(10, finacialDossier.Balance.UsedReserveAmout);
+            Assert.AreEqual(1, buyerGuarantingContract.Balance.UsedReserveAmout);
+        }
+
         [Test]
         public void ReleaseGuarantingBalance_NegativeAmount()
         {

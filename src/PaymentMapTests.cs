@@ -289,6 +289,85 @@ namespace Guaranting.Tests
         }
 
 
+        /// <summary>
+        /// Each Contrato of the split message holds the documents of one supplier, with their own
+        /// count and sum.
+        /// </summary>
+        [Test]
+        public void ExportPaymentMapToBESsplitSuppliers_OneContractPerSupplier()
+        {
+            string fileURIParameters;
+            using (var contractsClient = new ContractsServiceClient())
+            {
+                var request = new ExportPaymentMapToBESsplitSuppliersRequestMessage(new RequestMessageInfo { UserCode = userCode, CompanyCode = companyCode, ApplicationName = applicationName });
+                request.PaymentMapId = paymentMapId;
+                fileURIParameters = contractsClient.ExportPaymentMapToBESsplitSuppliers(request).FileURIParameters;
+            }
+
+            string fileHash = fileURIParameters.Split('&')[0].Substring("hash=".Length);
+            var message = new XmlDocument();
+            message.Load(new System.IO.MemoryStream(new ClientArchive().RetrieveTempFileByteArr(fileHash, userCode, companyCode)));
+            var documents = PaymentMap.Repository.GetById(paymentMapId).Documents;
+            XmlNodeList contracts = message.GetElementsByTagName("Contrato");
+
+            Assert.AreEqual(documents.Select(doc => doc.SupplierCompanyId).Distinct().Count(), contracts.Count);
+            foreach (XmlElement contract in contracts)
+            {
+                var supplierDocuments = documents.Where(doc => doc.SupplierCompanyId.ToString() == contract["Documento"]["EntVendedora"].InnerText).ToList();
+                Assert.AreEqual(supplierDocuments.Count.ToString(), contract.GetAttribute("ndoc"));
+                Assert.AreEqual(supplierDocuments.Sum(doc => doc.Amount), decimal.Parse(contract.GetAttribute("somavalortotal"), System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
+        [Test]
+        public void ExportAllToBES_ExportsMapNotYetExported()
+        {
+            PaymentMap paymentMap = PaymentMap.Repository.GetAll().Last();
+            paymentMap.State = PaymentMapStateEnum.Registered;
+            PaymentMap.Repository.Save(paymentMap);
+
+            using (var businessTransaction = new ExportAllToBESBusinessTransaction(new ApplicationInfo(), new SessionInfo { ResponsibleUser = userCode, LoggedCompanyCode = companyCode }, new ProcessInfo()))
+            {
+                businessTransaction.Input = new ExportAllToBESBusinessTransactionInput();
+                businessTransaction.Execute();
+            }
+
+            Assert.AreEqual(PaymentMapStateEnum.Exported, PaymentMap.Repository.GetById(paymentMap.Id).State);
+        }
+
+        /// <summary>
+        /// The service finds the stored answer by its hash and writes its states onto the stored
+        /// document with the same Id.
+        /// </summary>
+        [Test]
+        public void ImportPaymentMapFromBES_InvokeBT_UpdatesStoredDocument()
+        {
+            PaymentMap paymentMap = PaymentMap.Repository.GetById(paymentMapId);
+            paymentMap.Documents.First(doc => doc.Id == 81).State = FinancialDocumentStateEnum.Registered;
+            PaymentMap.Repository.Save(paymentMap);
+            string fileHash = new ClientArchive().StoreTempFileFromByteArr("answer", Encoding.UTF8.GetBytes(ExampleXMLFromBES_Type2), userCode, companyCode);
+
+            using (var client = new ContractsServiceClient())
+            {
+                var request = new ImportPaymentMapFromBESRequestMessage(new RequestMessageInfo { UserCode = userCode, CompanyCode = companyCode, ApplicationName = applicationName });
+                request.FileHash = fileHash;
+                client.ImportPaymentMapFromBES(request);
+            }
+
+            FinancialDocument document = PaymentMap.Repository.GetById(paymentMapId).Documents.First(doc => doc.Id == 81);
+            Assert.AreEqual(FinancialDocumentStateEnum.Approved, document.State);
+            Assert.AreEqual(FinancialDocumentStateByFinancialEntityEnum.Approved, document.StateByFinancialEntity);
+        }
+
+        [Test]
+        public void ImportXML_UnknownOperationType()
+        {
+            XmlDocument paymentMapXmlDoc = new XmlDocument();
+            paymentMapXmlDoc.LoadXml(CustomXMLFromBES(1, 81, 33701, "CR-MSG1", "100", "0", "1", ""));
+
+            Assert.Throws<GuarantingException>(() => ImportPaymentMapFromBESBusinessTransaction.LoadFinancialDocumentsFromXML(paymentMapXmlDoc));
+        }
+
         [Test]
         public void ImportXML_Type2()
         {
