@@ -24,6 +24,7 @@ namespace AlneDex.Guaranting.Entities.Contracts.BusinessTransactions
             PaymentMap paymentMap = PaymentMap.Repository.GetById(paymentMapId);
             fileName = string.Format("PaymentMap_{0}_{1}.xml", paymentMap.Id, paymentMap.UniqueIdentifier);
 
+            // Without the split, every document falls in one group, so one Contrato holds them all.
             var contracts = splitSuppliers
                 ? paymentMap.Documents.GroupBy(document => document.SupplierCompanyId)
                 : paymentMap.Documents.GroupBy(document => 0L);
