@@ -59,9 +59,9 @@ namespace Guaranting.Tests
             // using block, so the output is complete.
             using (var xmlWriter = XmlWriter.Create(builder))
             {
-                // Only the map itself is written here. Its documents are not written as separate
-                // elements, unlike in the test below.
-                paymentMap.SerializeToXml(xmlWriter, null);
+                // The config writes the map's fields as attributes and its documents inside a
+                // Documents element.
+                paymentMap.SerializeToXml(xmlWriter, serializationAndDeserialization);
             }
 
             string result = builder.ToString();
