@@ -33,7 +33,6 @@ namespace Guaranting.Tests
         public void CreateSignatureData()
         {
             PaymentMap paymentMap = PaymentMap.Repository.GetById(paymentMapId);
-            var values = paymentMap.Documents;
 
             var serializationAndDeserialization = new XmlSerializationConfig();
             var attributeSerializationAndDeserialization =
@@ -74,7 +73,6 @@ namespace Guaranting.Tests
         public void CreateSignatureData_ManualDocuments()
         {
             PaymentMap paymentMap = PaymentMap.Repository.GetById(paymentMapId);
-            var values = paymentMap.Documents;
 
             var builder = new StringBuilder();
 
@@ -168,7 +166,6 @@ namespace Guaranting.Tests
 
                 ExportPaymentMapToBESResponseMessage response = contractsClient.ExportPaymentMapToBES(request);
             }
-            ClientArchive clientArchive = new ClientArchive();
             
         }
 
